@@ -1,0 +1,82 @@
+using System;
+using System.Collections;
+using System.Security.Principal;
+using System.Runtime.Serialization.Formatters;
+
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting;
+
+namespace Quasalia.Komado.KomadoFace
+{
+	class CommandMarshal : MarshalByRefObject
+	{
+		public CommandMarshal()
+		{
+		}
+
+		public enum Command
+		{
+			Wakeup = 0,
+		}
+
+		public delegate void TakeORderHandle(CommandMarshal sender, Command cmd);
+
+		TakeORderHandle ap = null;
+
+		public event TakeORderHandle TakeOrderEvent
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add { ap += value; }
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove { ap -= value; }
+		}
+
+		public void Order(Command cmd)
+		{
+			ap(this, cmd);
+		}
+	}
+
+	class CommandClient
+	{
+		IpcClientChannel channel;
+		string serviceName;
+		Type marshalType;
+
+
+		public CommandClient(String ipcName, Type marshalObjectType)
+		{
+			channel = new IpcClientChannel();
+			ChannelServices.RegisterChannel(channel,true);
+			serviceName = ipcName;
+			marshalType = marshalObjectType;
+		}
+
+		public object MarshalObject
+		{
+			get
+			{
+				return Activator.GetObject(marshalType, "ipc://" + serviceName + "/" + marshalType.FullName);
+			}
+		}
+	}
+
+	class CommandServer
+	{
+		IpcServerChannel channel;
+
+		public CommandServer(String ipcName, MarshalByRefObject marshalObj, Type typeid)
+		{
+			IDictionary props = new Hashtable();
+			props["portName"] = ipcName;
+			props["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
+			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+			provider.TypeFilterLevel = TypeFilterLevel.Low;
+			channel = new IpcServerChannel(props, provider);
+			ChannelServices.RegisterChannel(channel,true);
+			RemotingServices.Marshal(marshalObj, typeid.FullName, typeid);
+		}
+	}
+}
