@@ -131,6 +131,18 @@ namespace Quasalia.Komado.KomadoCore.Properties {
             }
         }
         
+        internal static string KMD_DEFAULT_TCP_PORT {
+            get {
+                return ResourceManager.GetString("KMD_DEFAULT_TCP_PORT", resourceCulture);
+            }
+        }
+        
+        internal static string KMD_DEFAULT_UDP_PORT {
+            get {
+                return ResourceManager.GetString("KMD_DEFAULT_UDP_PORT", resourceCulture);
+            }
+        }
+        
         internal static string KMD_HEADER_ID {
             get {
                 return ResourceManager.GetString("KMD_HEADER_ID", resourceCulture);
@@ -164,6 +176,12 @@ namespace Quasalia.Komado.KomadoCore.Properties {
         internal static string KMD_YELL_ID {
             get {
                 return ResourceManager.GetString("KMD_YELL_ID", resourceCulture);
+            }
+        }
+        
+        internal static string KMD_YELL_TIMEOUT {
+            get {
+                return ResourceManager.GetString("KMD_YELL_TIMEOUT", resourceCulture);
             }
         }
     }

@@ -1,0 +1,9 @@
+using System;
+
+namespace Quasalia.Komado.KomadoCore.Ccd
+{
+    [Serializable]
+    public class DisplayPath
+    {
+    }
+}
