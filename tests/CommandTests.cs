@@ -21,7 +21,7 @@ namespace Quasalia.Komado.Tests
         }
 
         [Fact]
-        public void GetHelloAndPacketComeBackThroughCommandMaker()
+        public void EveryCommandComesBackThroughCommandMaker()
         {
             var get = Reparse<GetCommand>(new GetCommand(301, Id)
             {
@@ -29,7 +29,7 @@ namespace Quasalia.Komado.Tests
                 ViewRect = new Rectangle(0, 0, 800, 600), KeyCode = new byte[] { 0x0A, 0xFF }, RequestID = 9,
                 WholeFlag = true, ImageFlag = false, RequsetNameFlag = true, DeviceName = "pad",
                 PlatformName = Platform.Android, PlatformVersion = "9", DeviceKomadoType = KomadoType.Komado2,
-                KomadoVersion = "3.1", ProductCode = new byte[] { 1, 2 }, SplitImageFlag = true, CursorTcpFlag = true,
+                KomadoVersion = "3.1", Burst = true, TouchInfo = true, ProductCode = new byte[] { 1, 2 }, SplitImageFlag = true, CursorTcpFlag = true,
             });
             Assert.Equal(CommandKind.Get, get.Kind);
             Assert.Equal(301, get.Version);
@@ -48,6 +48,8 @@ namespace Quasalia.Komado.Tests
             Assert.Equal("9", get.PlatformVersion);
             Assert.Equal(KomadoType.Komado2, get.DeviceKomadoType);
             Assert.Equal("3.1", get.KomadoVersion);
+            Assert.True(get.Burst);
+            Assert.True(get.TouchInfo);
             Assert.Equal(new byte[] { 1, 2 }, get.ProductCode);
             Assert.True(get.SplitImageFlag);
             Assert.True(get.CursorTcpFlag);
@@ -66,6 +68,12 @@ namespace Quasalia.Komado.Tests
             Assert.Equal(301, packet.Version);
             Assert.Equal("MTCH", packet.Type);
             Assert.Equal(data, packet.Data);
+
+            var disconnect = Reparse<DisconnectCommand>(new DisconnectCommand(301, Id, DisconnectCommand.DisconnectCause.Pause));
+            Assert.Equal(CommandKind.Notify, disconnect.Kind);
+            Assert.Equal(301, disconnect.Version);
+            Assert.Equal(Id, disconnect.Uuid);
+            Assert.Equal(DisconnectCommand.DisconnectCause.Pause, disconnect.Cause);
         }
 
         [Fact]
@@ -111,11 +119,11 @@ namespace Quasalia.Komado.Tests
         [Fact]
         public void LegacyGetComesBackThroughItsCommandMaker()
         {
-            var sent = new KomadoCore.GetCommand(200, Id, CodecKind.RGB565, new Rectangle(1, 2, 3, 4), false, 7);
+            var sent = new KomadoCore.GetCommand(201, Id, CodecKind.RGB565, new Rectangle(1, 2, 3, 4), false, 7);
             byte[] line = sent.ToBytes();
             var get = (KomadoCore.GetCommand)KomadoCore.CommandMaker.FromBytes(line, 0, line.Length);
             Assert.Equal(KomadoCore.CommandKind.Get, get.Kind);
-            Assert.Equal(200, get.Version);
+            Assert.Equal(201, get.Version);
             Assert.Equal(Id, get.Uuid);
             Assert.Equal(CodecKind.RGB565, get.Codec);
             Assert.Equal(new Rectangle(1, 2, 3, 4), get.Rect);

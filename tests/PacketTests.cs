@@ -133,21 +133,29 @@ namespace Quasalia.Komado.Tests
             Assert.Equal(KeyState.Up, keyboard.KeyState);
             Assert.Equal(PacketUtilities.DataType.Keyboard, PacketUtilities.CheckDataType(keyboard));
 
-            var touch = new KmdMTouch(Id, 42, new RectangleF(0, 0, 100, 50), new SizeF(1920, 1080));
+            var touch = new KmdMTouch(Id, 42, new RectangleF(0, 0, 100, 50), new SizeF(12.5f, 7.25f));
             for (short i = 0; i < KmdMTouch.TOUCH_COUNT; i++)
             {
-                touch.Touches.Add(new KmdMTouch.TouchElement(i, TouchStatus.Move, new PointF(i + 0.5f, -i), new SizeF(4, 6)));
+                touch.Touches.Add(new KmdMTouch.TouchElement(i, TouchStatus.Move, new PointF(i + 0.5f, -i), new SizeF(-4, 6.5f)));
             }
             var mtouch = RoundTrip(touch, KmdMTouch.FromStream);
             Assert.Equal(42, mtouch.TimeCount);
             Assert.Equal(new RectangleF(0, 0, 100, 50), mtouch.TouchRange);
-            Assert.Equal(new SizeF(1920, 1080), mtouch.ScreenSize);
+            Assert.Equal(new SizeF(12.5f, 7.25f), mtouch.ScreenSize);
             Assert.Equal(KmdMTouch.TOUCH_COUNT, mtouch.Touches.Count);
             Assert.Equal(9, mtouch.Touches[9].ID);
             Assert.Equal(TouchStatus.Move, mtouch.Touches[9].Status);
             Assert.Equal(new PointF(9.5f, -9), mtouch.Touches[9].Location);
+            Assert.Equal(new SizeF(-4, 6.5f), mtouch.Touches[9].Size);
             Assert.Equal(PacketUtilities.DataType.MultiTouch, PacketUtilities.CheckDataType(mtouch));
             Assert.Equal(PacketUtilities.DataType.Undefined, PacketUtilities.CheckDataType(new KmdImage(Id)));
+
+            var touchInfo = RoundTrip(new KmdTcpTouchInfo(Id) { TouchAvailability = TouchAvailability.Expand,
+                TouchCapability = TouchCapability.MultiTouch, TouchStatus = TouchMode.TouchUnavailableCauseMirrorMode },
+                (Stream s, KmdBase b) => KmdTcpTouchInfo.FromStream(s, b));
+            Assert.Equal(TouchAvailability.Expand, touchInfo.TouchAvailability);
+            Assert.Equal(TouchCapability.MultiTouch, touchInfo.TouchCapability);
+            Assert.Equal(TouchMode.TouchUnavailableCauseMirrorMode, touchInfo.TouchStatus);
 
             touch.Touches.RemoveAt(0);
             Assert.Throws<InvalidOperationException>(() => touch.WriteStream(new MemoryStream()));

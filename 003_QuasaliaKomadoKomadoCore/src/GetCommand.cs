@@ -164,10 +164,8 @@ namespace Quasalia.Komado.KomadoCore {
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(CMD);
-            // Divides by 100.0 and prints one decimal using the invariant culture, so 200 becomes
-            // "2.0" even on comma-decimal locales. A minor version above 9 would round here, for
-            // example 215 becomes "2.2".
-            sb.Append('/').Append(VER).Append('=').Append((Version / 100.0).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
+            // Written as major.minor, so 301 becomes "3.1" and FromParameters reads it back as 301.
+            sb.Append('/').Append(VER).Append('=').Append(Version / 100).Append('.').Append(Version % 100);
             sb.Append('/').Append(UUID).Append('=').Append(Uuid.ToString());
             sb.Append('/').Append(CODEC).Append('=').Append(Codec.ToString());
             // An empty rectangle leaves out the RECT parameter entirely, and FromParameters reads

@@ -92,8 +92,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
         {
             StringBuilder sb = new StringBuilder();
 
-            // Only the cause is written; unlike PacketCommand no command name, version or UUID is
-            // prepended here.
+            MakeBaseCommandString(CMD, sb);
             AppendStruct(sb, CAUSE, (int)Cause);
 
             // CRLF terminates the command line.
@@ -110,6 +109,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
         public static DisconnectCommand FromParameters(IDictionary<string, string> prms)
         {
             DisconnectCommand cmd = new DisconnectCommand();
+            FromParameters(cmd, prms);
 
             if (prms.Keys.Contains(CAUSE))
             {

@@ -134,6 +134,8 @@ namespace Quasalia.Komado.KomadoCore.Communication
             AppendObject(str, PLATFORM_VER, this.PlatformVersion);
             AppendStruct(str, KOMADO_TYPE, this.DeviceKomadoType);
             AppendObject(str, KOMADO_VER, this.KomadoVersion);
+            AppendStruct(str, BURST, this.Burst);
+            AppendStruct(str, TOUCH_INFO, this.TouchInfo);
             AppendValue(str, PRODUCT_CODE, this.ProductCode);
             AppendStruct(str, SPLIT_IMG, this.SplitImageFlag);
             AppendStruct(str, CURSOR_TCP, this.CursorTcpFlag);

@@ -13,7 +13,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
         /// <summary>
         /// 固定パケットサイズ
         /// </summary>
-        public const uint PACKET_SIZE = 40;
+        public const uint PACKET_SIZE = 44;
 
         /// <summary>
         /// Holds the shared header; the setters below write straight through to it.

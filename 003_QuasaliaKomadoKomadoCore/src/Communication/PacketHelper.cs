@@ -105,10 +105,8 @@ namespace Quasalia.Komado.KomadoCore.Communication {
         }
 
         public static void WriteSizeF(Stream s, SizeF size) {
-            // Width and height pass through uint before being written as floats. Fractions are
-            // therefore dropped, and SizeFFromStream does not undo this.
-            WriteFloat(s, (uint)size.Width);
-            WriteFloat(s, (uint)size.Height);
+            WriteFloat(s, size.Width);
+            WriteFloat(s, size.Height);
         }
 
         public static void WritePointF(Stream s, PointF p) {
