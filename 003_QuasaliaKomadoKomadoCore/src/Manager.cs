@@ -22,6 +22,14 @@ namespace Quasalia.Komado.KomadoCore
             }
         }
         /// <summary>
+        /// ディスプレイを管理するクラスを作る
+        /// </summary>
+        public static IDisplayManager MakeDisplayManager()
+        {
+            return new DisplayManager();
+        }
+
+        /// <summary>
         /// 標準のパケット定義
         /// </summary>
         public static readonly IPacketIdentifierCustomizer DefaultPacketIdentifierCustomizer = new DefualtPacketCutomizer();
