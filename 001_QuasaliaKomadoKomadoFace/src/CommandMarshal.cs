@@ -37,6 +37,12 @@ namespace Quasalia.Komado.KomadoFace
 		{
 			ap(this, cmd);
 		}
+
+		// Served for the life of the program, not for the default five-minute lease.
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
 	}
 
 	class CommandClient
@@ -49,7 +55,7 @@ namespace Quasalia.Komado.KomadoFace
 		public CommandClient(String ipcName, Type marshalObjectType)
 		{
 			channel = new IpcClientChannel();
-			ChannelServices.RegisterChannel(channel,true);
+			ChannelServices.RegisterChannel(channel, (object)channel is ISecurableChannel);
 			serviceName = ipcName;
 			marshalType = marshalObjectType;
 		}
@@ -75,7 +81,7 @@ namespace Quasalia.Komado.KomadoFace
 			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
 			provider.TypeFilterLevel = TypeFilterLevel.Low;
 			channel = new IpcServerChannel(props, provider);
-			ChannelServices.RegisterChannel(channel,true);
+			ChannelServices.RegisterChannel(channel, (object)channel is ISecurableChannel);
 			RemotingServices.Marshal(marshalObj, typeid.FullName, typeid);
 		}
 	}
