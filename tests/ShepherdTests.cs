@@ -20,8 +20,8 @@ namespace Quasalia.Komado.Tests
 
         class Service : KomadoShepherdService
         {
-            public void Start() { OnStart(new string[0]); }
-            public void Stop() { OnStop(); }
+            public void RunOnStart() { OnStart(new string[0]); }
+            public void RunOnStop() { OnStop(); }
             public void Tick()
             {
                 typeof(KomadoShepherdService).GetMethod("aTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -33,7 +33,7 @@ namespace Quasalia.Komado.Tests
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + LogDir);
             var service = new Service();
-            service.Start();
+            service.RunOnStart();
             return service;
         }
 
@@ -48,7 +48,7 @@ namespace Quasalia.Komado.Tests
         {
             int before = Logged("Start on Vista latter");
             var service = Started();
-            service.Stop();
+            service.RunOnStop();
             Assert.Equal(before + 1, Logged("Start on Vista latter"));
         }
 
@@ -77,7 +77,7 @@ namespace Quasalia.Komado.Tests
             }
             finally
             {
-                service.Stop();
+                service.RunOnStop();
                 manager.DetachKomadoVideo();
             }
         }
