@@ -43,7 +43,7 @@ namespace Quasalia.Komado.KomadoCore
             if (video == null) { return false; }
             if (video.Size.IsEmpty)
             {
-                var rect = Utilities.LayoutDefaultRectangle(EnumerateDisplayInfo(), null, ToResolutions(video)[0].Size);
+                var rect = Utilities.LayoutDefaultRectangle(EnumerateDisplayInfo(), null, video.SupportedSizes[0]);
                 DisplayHost.SetPositionAndSize(video.DeviceName, rect.Location, rect.Size);
             }
             return EnumerateDisplayInfo().Any(d => d.IsKomadoVideo);
