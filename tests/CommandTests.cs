@@ -63,6 +63,7 @@ namespace Quasalia.Komado.Tests
             byte[] data = { 0xFB, 0xFF, 0xBF, 0x00 };
             string base64 = Convert.ToBase64String(data).Replace('+', '-').Replace('/', '_');
             var sent = (PacketCommand)CommandMaker.FromString("PACKET/VER=3.1/UUID=" + Id + "/TYPE=MTCH/DATA=" + base64 + "\r\n");
+            Assert.Equal(sent.ToBytes(), new PacketCommand(301, Id) { Type = "MTCH", Data = data }.ToBytes());
             var packet = Reparse<PacketCommand>(sent);
             Assert.Equal(CommandKind.Packet, packet.Kind);
             Assert.Equal(301, packet.Version);

@@ -13,15 +13,28 @@ namespace Quasalia.Komado.Tests
         static readonly Guid Id = CommandTests.Id;
 
         /// <summary>
+        /// Hands out at most one byte a Read, as a network stream may.
+        /// </summary>
+        sealed class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data) { }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 1));
+            }
+        }
+
+        /// <summary>
         /// Writes the packet, checks that HeaderSize is what it wrote, and reads it back the way a
-        /// receiver does: the common header first, then the body.
+        /// receiver does, from a stream that trickles: the common header first, then the body.
         /// </summary>
         static T RoundTrip<T>(IKmdDataPacket packet, Func<Stream, KmdBase, T> read) where T : IKmdDataPacket
         {
             var s = new MemoryStream();
             packet.WriteStream(s);
             Assert.Equal(packet.HeaderSize, (uint)s.Length);
-            s.Position = 0;
+            s = new TrickleStream(s.ToArray());
             T back = read(s, KmdBase.FromStream(s));
             Assert.Equal(s.Length, s.Position);
             Assert.Equal(Id, back.Uuid);
@@ -208,7 +221,7 @@ namespace Quasalia.Komado.Tests
             var s = new MemoryStream();
             packet.WriteStream(s);
             Assert.Equal(packet.HeaderSize, (uint)s.Length);
-            s.Position = 0;
+            s = new TrickleStream(s.ToArray());
             T back = read(s, KomadoCore.KmdBase.FromStream(s));
             Assert.Equal(s.Length, s.Position);
             Assert.Equal(Id, back.Uuid);

@@ -232,9 +232,7 @@ namespace Quasalia.Komado.KomadoCore
                 ret = new ContainerPacket(bs);
             }
             ret.countainerDataIdentity = new byte[4];
-            // The result of Read is ignored; a short read leaves zero bytes and shifts every field
-            // that follows.
-            s.Read(ret.countainerDataIdentity, 0, 4);
+            Communication.PacketHelper.ReadFully(s, ret.countainerDataIdentity);
             ret.containerID = PacketHelper.UInt32FromStream(s);
             ret.sequenceIndex = PacketHelper.UInt32FromStream(s);
             ret.sequenceCount = PacketHelper.UInt32FromStream(s);

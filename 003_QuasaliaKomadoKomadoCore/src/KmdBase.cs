@@ -129,12 +129,12 @@ namespace Quasalia.Komado.KomadoCore
             KmdBase ret = new KmdBase();
             ret.identity = new byte[4];
             // Identity is read without being checked; callers compare it if they need to.
-            s.Read(ret.identity, 0, 4);
+            Communication.PacketHelper.ReadFully(s, ret.identity);
             ret.headerSize = PacketHelper.UInt32FromStream(s);
             ret.version = PacketHelper.UInt32FromStream(s);
             ret.uuid = PacketHelper.GuidFromStream(s);
             ret.dataType = new byte[4];
-            s.Read(ret.dataType, 0, 4);
+            Communication.PacketHelper.ReadFully(s, ret.dataType);
             return ret;
         }
     }

@@ -82,9 +82,8 @@ namespace Quasalia.Komado.KomadoCore
         public static UInt32 UInt32FromStream(Stream s)
         {
             byte[] b = new byte[4];
-            // Read may return fewer bytes than asked for on network streams, and the result is not
-            // checked here.
-            s.Read(b, 0, b.Length);
+            // Read may return fewer bytes than asked for on network streams, so it reads until full.
+            Communication.PacketHelper.ReadFully(s, b);
             if (BitConverter.IsLittleEndian)
             {
                 Array.Reverse(b);
@@ -100,7 +99,7 @@ namespace Quasalia.Komado.KomadoCore
         public static Int64 Int64FromStream(Stream s)
         {
             byte[] b = new byte[8];
-            s.Read(b, 0, b.Length);
+            Communication.PacketHelper.ReadFully(s, b);
             if (BitConverter.IsLittleEndian)
             {
                 Array.Reverse(b);
@@ -115,7 +114,7 @@ namespace Quasalia.Komado.KomadoCore
         public static Guid GuidFromStream(Stream s)
         {
             byte[] b = new byte[16];
-            s.Read(b, 0, b.Length);
+            Communication.PacketHelper.ReadFully(s, b);
             if (BitConverter.IsLittleEndian)
             {
                 // This mirrors WriteGuid, so a Guid written and then read back round-trips

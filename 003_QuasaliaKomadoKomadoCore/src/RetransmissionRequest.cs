@@ -162,9 +162,7 @@ namespace Quasalia.Komado.KomadoCore
             }
             
             ret.countainerDataIdentity = new byte[4];
-            // The return value of Read is not checked, so a truncated stream gives zero-filled
-            // bytes and wrong numbers.
-            s.Read(ret.countainerDataIdentity, 0, 4);
+            Communication.PacketHelper.ReadFully(s, ret.countainerDataIdentity);
             ret.containerID = PacketHelper.UInt32FromStream(s);
             ret.SequenceCount = PacketHelper.UInt32FromStream(s);
 

@@ -78,9 +78,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
                 c = new ContainerPacket(bs);
             }
             c.CountainerDataIdentity = new byte[4];
-            // The return value of Read is not checked, so a short stream leaves trailing bytes
-            // zero.
-            s.Read(c.CountainerDataIdentity, 0, 4);
+            PacketHelper.ReadFully(s, c.CountainerDataIdentity);
             c.SequenceIndex = PacketHelper.Int64FromStream(s);
             c.SequenceCount = PacketHelper.Int64FromStream(s);
             c.Size = PacketHelper.Int64FromStream(s);

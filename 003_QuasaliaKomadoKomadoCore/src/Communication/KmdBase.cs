@@ -123,14 +123,12 @@ namespace Quasalia.Komado.KomadoCore.Communication
         {
             KmdBase bs = new KmdBase();
             bs.identity = new byte[4];
-            // The return value of Read is ignored; a short read leaves trailing zero bytes rather
-            // than failing.
-            s.Read(bs.identity, 0, 4);
+            PacketHelper.ReadFully(s, bs.identity);
             bs.headerSize = PacketHelper.UInt32FromStream(s);
             bs.version = PacketHelper.UInt32FromStream(s);
             bs.uuid = PacketHelper.GuidFromStream(s);
             bs.dataType = new byte[4];
-            s.Read(bs.dataType, 0, 4);
+            PacketHelper.ReadFully(s, bs.dataType);
             return bs;
         }
 

@@ -71,7 +71,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
         public string Type
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
         public byte[] Data
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>

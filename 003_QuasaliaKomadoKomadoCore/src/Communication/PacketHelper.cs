@@ -126,11 +126,20 @@ namespace Quasalia.Komado.KomadoCore.Communication {
             s.Write(data, 0, data.Length);
         }
 
+        /// <summary>
+        /// Reads until the buffer is full, since a network stream may return fewer bytes than asked
+        /// for in one Read. Bytes past the end of the stream stay zero; every reader below uses it.
+        /// </summary>
+        public static void ReadFully(Stream s, byte[] buffer) {
+            int done = 0, got;
+            while (done < buffer.Length && (got = s.Read(buffer, done, buffer.Length - done)) > 0) {
+                done += got;
+            }
+        }
+
         public static uint UInt32FromStream(Stream s) {
             byte[] work = new byte[4];
-            // The Read return value is ignored. A short read leaves zeros in the missing bytes
-            // instead of raising an error, and the same holds for every reader below.
-            s.Read(work, 0, work.Length);
+            ReadFully(s, work);
             if (BitConverter.IsLittleEndian == true) {
                 Array.Reverse(work);
             }
@@ -139,7 +148,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
         public static Int64 Int64FromStream(Stream s) {
             byte[] work = new byte[8];
-            s.Read(work, 0, work.Length);
+            ReadFully(s, work);
             if (BitConverter.IsLittleEndian == true) {
                 Array.Reverse(work);
             }
@@ -148,7 +157,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
         public static Int16 Int16FromStream(Stream s) {
             byte[] work = new byte[2];
-            s.Read(work, 0, work.Length);
+            ReadFully(s, work);
             if (BitConverter.IsLittleEndian == true) {
                 Array.Reverse(work);
             }
@@ -157,7 +166,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
         public static float FloatFromStream(Stream s) {
             byte[] work = new byte[4];
-            s.Read(work, 0, work.Length);
+            ReadFully(s, work);
             if (BitConverter.IsLittleEndian == true) {
                 Array.Reverse(work);
             }
@@ -166,7 +175,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
         public static Guid GuidFromStream(Stream s) {
             byte[] work = new byte[16];
-            s.Read(work, 0, work.Length);
+            ReadFully(s, work);
             if (BitConverter.IsLittleEndian == true) {
                 Array.Reverse(work, 0, 4);
                 Array.Reverse(work, 4, 2);
@@ -241,7 +250,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
         public static String FixedStringFromStream(Stream s) {
             byte[] data = new byte[PacketHelper.SizeOfName];
-            s.Read(data, 0, data.Length);
+            ReadFully(s, data);
 
             // Trailing NUL padding is removed. NULs inside the text, and bytes cut off in the
             // middle of a character, are not handled.

@@ -126,7 +126,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
 
             // The container identity is always exactly 4 bytes on the wire.
             r.countainerDataIdentity = new byte[4];
-            s.Read(r.countainerDataIdentity, 0, 4);
+            PacketHelper.ReadFully(s, r.countainerDataIdentity);
 
             r.containerID = PacketHelper.UInt32FromStream(s);
 
