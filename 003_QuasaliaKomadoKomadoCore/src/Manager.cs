@@ -32,13 +32,13 @@ namespace Quasalia.Komado.KomadoCore
         /// <summary>
         /// 標準のパケット定義
         /// </summary>
-        public static readonly IPacketIdentifierCustomizer DefaultPacketIdentifierCustomizer = new DefualtPacketCutomizer();
+        public static readonly IPacketIdentifierCustomizer DefaultPacketIdentifierCustomizer = new DefaultPacketCustomizer();
 
         /// <summary>
         /// Default packet rules, whose identifiers come from string resources converted once in the
         /// constructor.
         /// </summary>
-        private class DefualtPacketCutomizer : IPacketIdentifierCustomizer
+        private class DefaultPacketCustomizer : IPacketIdentifierCustomizer
         {
             readonly byte[] NameResolvePrefix;
             readonly byte[] DataPrefix;
@@ -46,7 +46,7 @@ namespace Quasalia.Komado.KomadoCore
             readonly byte[] ReplayID;
             readonly byte[] PacketID;
 
-            public DefualtPacketCutomizer()
+            public DefaultPacketCustomizer()
             {
                 NameResolvePrefix = PacketHelper.S2B(Properties.Resources.KMD_NAME_RESOLVE_PREFIX);
                 DataPrefix = PacketHelper.S2B(Properties.Resources.KMD_DATA_PREFIX);

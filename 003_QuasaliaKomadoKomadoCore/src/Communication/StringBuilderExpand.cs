@@ -7,7 +7,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
     /// <summary>
     /// Helpers that build text forms of packet values.
     /// </summary>
-    static class StringBuidlerExpand {
+    static class StringBuilderExpand {
         public static StringBuilder AppendValue(this StringBuilder sb, Rectangle r) {
             // An empty rectangle appends nothing at all, not "0,0,0,0".
             if (r != Rectangle.Empty) {
