@@ -21,21 +21,21 @@ namespace Quasalia.Komado.KomadoFace
 			Wakeup = 0,
 		}
 
-		public delegate void TakeORderHandle(CommandMarshal sender, Command cmd);
+		public delegate void TakeOrderHandler(CommandMarshal sender, Command cmd);
 
-		TakeORderHandle ap = null;
+		TakeOrderHandler orderHandlers = null;
 
-		public event TakeORderHandle TakeOrderEvent
+		public event TakeOrderHandler TakeOrderEvent
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { ap += value; }
+			add { orderHandlers += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { ap -= value; }
+			remove { orderHandlers -= value; }
 		}
 
 		public void Order(Command cmd)
 		{
-			ap(this, cmd);
+			orderHandlers(this, cmd);
 		}
 
 		// Served for the life of the program, not for the default five-minute lease.
