@@ -65,8 +65,7 @@ namespace Quasalia.Komado.KomadoCore
             }
             // ASCII decoding turns any byte above 0x7F into '?', so non-ASCII input reaches the
             // parser altered.
-            string s = System.Text.Encoding.ASCII.GetString(bytes, offset, size);
-            return FromString(s);
+            return FromString(System.Text.Encoding.ASCII.GetString(bytes, offset, size));
         }
 
         /// <summary>

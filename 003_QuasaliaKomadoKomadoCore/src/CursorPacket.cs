@@ -206,8 +206,8 @@ namespace Quasalia.Komado.KomadoCore
             PacketHelper.WriteUInt32(s, (uint)imageKind);
             PacketHelper.WriteUInt32(s, (uint)maskSize.Width);
             PacketHelper.WriteUInt32(s, (uint)maskSize.Height);
-            PacketHelper.WriteUInt32(s, (uint)imageSize);
-            PacketHelper.WriteUInt32(s, (uint)maskImageSize);
+            PacketHelper.WriteUInt32(s, imageSize);
+            PacketHelper.WriteUInt32(s, maskImageSize);
         }
 
         /// <summary>
@@ -240,14 +240,14 @@ namespace Quasalia.Komado.KomadoCore
             // strings even when no member has that value, so an unknown state is not rejected
             // here.
             string s1 = PacketHelper.UInt32FromStream(s).ToString();
-            ret.state = (CursorState)Enum.Parse(typeof(CursorState), s1.ToString());
+            ret.state = (CursorState)Enum.Parse(typeof(CursorState), s1);
 
             // The image kind is read before the mask size to keep wire order, and parsed
             // afterwards.
             string s2 = PacketHelper.UInt32FromStream(s).ToString();
             uint mw = PacketHelper.UInt32FromStream(s);
             uint mh = PacketHelper.UInt32FromStream(s);
-            ret.imageKind = (CursorImageKind)Enum.Parse(typeof(CursorImageKind), s2.ToString());
+            ret.imageKind = (CursorImageKind)Enum.Parse(typeof(CursorImageKind), s2);
             ret.maskSize = new Size((int)mw, (int)mh);
             ret.imageSize = PacketHelper.UInt32FromStream(s);
             ret.maskImageSize = PacketHelper.UInt32FromStream(s);

@@ -42,7 +42,7 @@ namespace Quasalia.Komado.KomadoCore
                 {
                     throw new InvalidOperationException("Error code is not defined.");
                 }
-                return (KmdErrorCode) ((int) error1); 
+                return (KmdErrorCode)error1;
             }
             set { error1 = (uint) value; }
         }

@@ -87,7 +87,7 @@ namespace Quasalia.Komado.KomadoCore
                 {
                     throw new InvalidOperationException("codec is not defined.");
                 }
-                return (CodecKind)((int) this.codec); 
+                return (CodecKind)this.codec;
             }
             set { codec = (uint) value; }
         }

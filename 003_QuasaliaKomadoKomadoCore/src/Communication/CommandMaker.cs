@@ -97,7 +97,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
             // Splitting on '/', CR and LF means a trailing "\r\n" gives two empty pieces. Those
             // pieces hold no '=' and are skipped below. A value containing '/' is cut at that
             // point.
-            string[] piece = str.Split(new char[] { (char)'/', (char)'\r', (char)'\n' });
+            string[] piece = str.Split(new char[] { '/', '\r', '\n' });
             // String.Split always returns at least one element, so this throw never happens. An
             // empty or separator-first line gives an empty command name instead.
             if (piece.Length == 0) {

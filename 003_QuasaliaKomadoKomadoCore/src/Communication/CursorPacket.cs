@@ -254,7 +254,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             // Enum.Parse on the numeric text accepts any number, even one with no named member, so
             // an unknown state is kept rather than rejected.
             string csString = PacketHelper.UInt32FromStream(s).ToString();
-            that.state = (CursorState)System.Enum.Parse(typeof(CursorState), csString.ToString());
+            that.state = (CursorState)System.Enum.Parse(typeof(CursorState), csString);
 
             string ciString = PacketHelper.UInt32FromStream(s).ToString();
             // Mask width and height are read before the image kind is parsed only because they
@@ -262,7 +262,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             uint cwWidth = PacketHelper.UInt32FromStream(s);
             uint cwHeight = PacketHelper.UInt32FromStream(s);
 
-            that.imageKind = (CursorImageKind)System.Enum.Parse(typeof(CursorImageKind), ciString.ToString());
+            that.imageKind = (CursorImageKind)System.Enum.Parse(typeof(CursorImageKind), ciString);
             that.maskSize = new Size((int)cwWidth, (int)cwHeight);
 
             that.imageSize = PacketHelper.UInt32FromStream(s);

@@ -117,10 +117,9 @@ namespace Quasalia.Komado.KomadoCore.Communication
                 {
                     // A non-numeric value leaves the default Other; a numeric value outside the
                     // enum is still cast and kept.
-                    int val = int.Parse(prms[CAUSE]);
                     // The parse and cast sit inside the try, so a failed parse is swallowed and
                     // the command is still returned.
-                    cmd.Cause = (DisconnectCause)val;
+                    cmd.Cause = (DisconnectCause)int.Parse(prms[CAUSE]);
                 }
                 catch
                 {

@@ -309,8 +309,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             cmd.KeyCode = new byte[0];
             if (prms.Keys.Contains(KEY))
             {
-                byte[] k = BytesFromString(prms[KEY]);
-                cmd.KeyCode = k;
+                cmd.KeyCode = BytesFromString(prms[KEY]);
             }
 
             cmd.RequestID = 0;
@@ -419,8 +418,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             cmd.ProductCode = new byte[0];
             if (prms.Keys.Contains(PRODUCT_CODE))
             {
-                byte[] p = BytesFromString(prms[PRODUCT_CODE]);
-                cmd.ProductCode = p;
+                cmd.ProductCode = BytesFromString(prms[PRODUCT_CODE]);
             }
 
             cmd.SplitImageFlag = false;

@@ -79,7 +79,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             // caller must have already read it and must not pass null.
             KmdImageVer31 that = new KmdImageVer31(bs);
             // The cast is valid because the shared reader returns the same instance it was given.
-            that = (KmdImageVer31)KmdImageVer3.FromStream(s, (KmdImageVer3)that);
+            that = (KmdImageVer31)KmdImageVer3.FromStream(s, that);
             that.TransferMode = (TransferMode)PacketHelper.UInt32FromStream(s);
             that.TouchMode = (TouchMode)PacketHelper.UInt32FromStream(s);
             return that;

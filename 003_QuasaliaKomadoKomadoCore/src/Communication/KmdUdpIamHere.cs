@@ -128,9 +128,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             kmdUdpCommon.WriteStream(s);
 
             // The flag is encoded as 1 or 0, matching the check in FromStream.
-            uint isNeedsPwdFlag = IsNeedsPassword ? (uint)1 : (uint)0;
-
-            PacketHelper.WriteUInt32(s, isNeedsPwdFlag);
+            PacketHelper.WriteUInt32(s, IsNeedsPassword ? 1u : 0u);
         }
         #endregion
 

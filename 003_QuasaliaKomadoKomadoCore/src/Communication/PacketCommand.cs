@@ -112,8 +112,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
 
                 // Throws FormatException on input that is not valid Base64 after the character
                 // swap.
-                byte[] data = Convert.FromBase64String(base64data);
-                cmd.Data = data;
+                cmd.Data = Convert.FromBase64String(base64data);
             }
             else
             {
