@@ -9,7 +9,7 @@ namespace Quasalia.Komado.KomadoCore {
             // Fewer than 32 bytes left cannot hold the common header, so null means wait for more
             // data.
             long RemainLength = stream.Length - stream.Position;
-            if (RemainLength < 32) {
+            if (RemainLength < KmdBase.PACKET_SIZE) {
                 return null;
             }
             KmdBase Info = KmdBase.FromStream(stream);

@@ -458,6 +458,6 @@ namespace Quasalia.Komado.KomadoCore.Communication
         /// <summary>
         /// パラメータ文字列の一覧
         /// </summary>
-        static readonly string[] ParameterNames = { "VER", "UUID", CODEC, RECT, CURSOR, REQ_ID };
+        static readonly string[] ParameterNames = { VER, UUID, CODEC, RECT, CURSOR, REQ_ID };
     }
 }

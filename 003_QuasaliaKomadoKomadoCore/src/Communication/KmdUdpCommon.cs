@@ -77,7 +77,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
             instance.uuid = PacketHelper.GuidFromStream(s);
             //ここまでで28
 
-            if (s.Length - s.Position >= 240)
+            if (s.Length - s.Position >= PacketHelper.SizeOfName)
             {
                 //名前
                 instance.name = PacketHelper.FixedStringFromStream(s);
