@@ -239,16 +239,16 @@ namespace Quasalia.Komado.KomadoCore
             // The number is turned into text so Enum.Parse can read it. Enum.Parse accepts numeric
             // strings even when no member has that value, so an unknown state is not rejected
             // here.
-            string s1 = PacketHelper.UInt32FromStream(s).ToString();
-            ret.state = (CursorState)Enum.Parse(typeof(CursorState), s1);
+            string stateText = PacketHelper.UInt32FromStream(s).ToString();
+            ret.state = (CursorState)Enum.Parse(typeof(CursorState), stateText);
 
             // The image kind is read before the mask size to keep wire order, and parsed
             // afterwards.
-            string s2 = PacketHelper.UInt32FromStream(s).ToString();
-            uint mw = PacketHelper.UInt32FromStream(s);
-            uint mh = PacketHelper.UInt32FromStream(s);
-            ret.imageKind = (CursorImageKind)Enum.Parse(typeof(CursorImageKind), s2);
-            ret.maskSize = new Size((int)mw, (int)mh);
+            string imageKindText = PacketHelper.UInt32FromStream(s).ToString();
+            uint maskWidth = PacketHelper.UInt32FromStream(s);
+            uint maskHeight = PacketHelper.UInt32FromStream(s);
+            ret.imageKind = (CursorImageKind)Enum.Parse(typeof(CursorImageKind), imageKindText);
+            ret.maskSize = new Size((int)maskWidth, (int)maskHeight);
             ret.imageSize = PacketHelper.UInt32FromStream(s);
             ret.maskImageSize = PacketHelper.UInt32FromStream(s);
 

@@ -137,11 +137,11 @@ namespace Quasalia.Komado.KomadoCore
                 throw new ArgumentOutOfRangeException("out of range to index.");
 
             // コンテナデータ情報
-            uint chopSize = ChopSize;
+            uint size = ChopSize;
             // The last chunk is shortened; with total 10 and chop size 4, index 2 has offset 8 and
             // size 2.
-            if (offset + chopSize > TotalSize)
-                chopSize = TotalSize - offset;
+            if (offset + size > TotalSize)
+                size = TotalSize - offset;
             
             ContainerPacket packet = new ContainerPacket(uuid);
             packet.ContainerID             = this.ContainerID;
@@ -149,12 +149,12 @@ namespace Quasalia.Komado.KomadoCore
             packet.SequenceIndex = index;
             packet.SequenceCount = this.SequenceCount;
             packet.TotalSize               = TotalSize;
-            packet.Size = chopSize;
+            packet.Size = size;
             packet.Offset = offset;
             packet.RequiestID              = RequestID;
 
             // データの実体。
-            byte[] data = new byte[chopSize];
+            byte[] data = new byte[size];
             // Requires a seekable source. The stream's position is shared, so concurrent Chop
             // calls on one instance interfere with each other.
             source.Seek(offset, System.IO.SeekOrigin.Begin);

@@ -8,21 +8,21 @@ namespace Quasalia.Komado.KomadoCore {
         public static IKmdDataPacket FromStream(Stream stream) {
             // Fewer than 32 bytes left cannot hold the common header, so null means wait for more
             // data.
-            long RemainLength = stream.Length - stream.Position;
-            if (RemainLength < KmdBase.PACKET_SIZE) {
+            long remainLength = stream.Length - stream.Position;
+            if (remainLength < KmdBase.PACKET_SIZE) {
                 return null;
             }
-            KmdBase Info = KmdBase.FromStream(stream);
+            KmdBase header = KmdBase.FromStream(stream);
             // When the declared header is longer than what remains, the bare header is returned
             // and the body is left unread.
-            if (Info.HeaderSize > RemainLength) {
-                return Info;
+            if (header.HeaderSize > remainLength) {
+                return header;
             }
-            if (Info.DataType.SequenceEqual(PacketHelper.S2B(Resources.KMD_DATA_IMAGE))) {
-                return KmdImage.FromStream(stream, Info);
+            if (header.DataType.SequenceEqual(PacketHelper.S2B(Resources.KMD_DATA_IMAGE))) {
+                return KmdImage.FromStream(stream, header);
             }
-            if (Info.DataType.SequenceEqual(PacketHelper.S2B(Resources.KMD_DATA_ERROR))) {
-                return KmdError.FromStream(stream, Info);
+            if (header.DataType.SequenceEqual(PacketHelper.S2B(Resources.KMD_DATA_ERROR))) {
+                return KmdError.FromStream(stream, header);
             }
             // Any data type other than image or error is rejected instead of being skipped.
             throw new ArgumentException("未定義のData typeです。");

@@ -86,27 +86,27 @@ namespace Quasalia.Komado.KomadoCore
         /// Places the rectangle at y 0 just right of all other displays, e.g. others spanning
         /// 0..3840 put it at x 3840.
         /// </summary>
-        public static Rectangle LayoutDefaultRectangle(IList<Display> displays, Display exceptDisplays, Size s)
+        public static Rectangle LayoutDefaultRectangle(IList<Display> displays, Display exceptDisplay, Size s)
         {
-            return new Rectangle(CalcJoinDisplays(displays, new List<Display>() { exceptDisplays }).Right, 0, s.Width, s.Height);
+            return new Rectangle(CalcJoinDisplays(displays, new List<Display>() { exceptDisplay }).Right, 0, s.Width, s.Height);
         }
 
         /// <summary>
         /// Keeps rect only if it overlaps no other display and touches one along an edge; otherwise
         /// it is moved to the default spot on the right.
         /// </summary>
-        public static Rectangle LayoutDisplayRectangle(IList<Display> displays, Display exceptDisplays, Rectangle rect)
+        public static Rectangle LayoutDisplayRectangle(IList<Display> displays, Display exceptDisplay, Rectangle rect)
         {
             // 現在位置が重なっていないかチェック
-            var existOverlapDisplays = displays.Where(di => di != exceptDisplays && di.Current.Rectangle.IntersectsWith(rect)).FirstOrDefault();
+            var overlapDisplay = displays.Where(di => di != exceptDisplay && di.Current.Rectangle.IntersectsWith(rect)).FirstOrDefault();
 
-            if (existOverlapDisplays != null)
+            if (overlapDisplay != null)
             {
-                return LayoutDefaultRectangle(displays, exceptDisplays, rect.Size);
+                return LayoutDefaultRectangle(displays, exceptDisplay, rect.Size);
             }
 
             // 現在の場所がディスプレイ座標のどこかに引っかかっているか確認
-            var rlist = new List<Rectangle>()
+            var edgeStrips = new List<Rectangle>()
             {
                 new Rectangle(rect.Location + new Size(-1,  0), new Size( 1,        rect.Height)),
                 new Rectangle(rect.Location + new Size( 0, -1), new Size(rect.Width,        1 )),
@@ -114,22 +114,22 @@ namespace Quasalia.Komado.KomadoCore
                 new Rectangle(rect.Location + new Size( 0, rect.Height), new Size(rect.Width,        1 )),
             };
             
-            bool containtsAnyDisplay = false;
+            bool touchesAnyDisplay = false;
 
             foreach (var di in displays)
             {
                 // An empty rectangle from FirstOrDefault means none of the strips hit this
                 // display.
-                if (rlist.Where(r => di != exceptDisplays && di.Current.Rectangle.IntersectsWith(r)).FirstOrDefault().IsEmpty == false)
+                if (edgeStrips.Where(r => di != exceptDisplay && di.Current.Rectangle.IntersectsWith(r)).FirstOrDefault().IsEmpty == false)
                 {
-                    containtsAnyDisplay = true;
+                    touchesAnyDisplay = true;
                     break;
                 }
             }
 
-            if (!containtsAnyDisplay)
+            if (!touchesAnyDisplay)
             {
-                return LayoutDefaultRectangle(displays, exceptDisplays, rect.Size);
+                return LayoutDefaultRectangle(displays, exceptDisplay, rect.Size);
             }
             return rect;
         }

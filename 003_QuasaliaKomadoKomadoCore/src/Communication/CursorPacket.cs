@@ -253,17 +253,17 @@ namespace Quasalia.Komado.KomadoCore.Communication
 
             // Enum.Parse on the numeric text accepts any number, even one with no named member, so
             // an unknown state is kept rather than rejected.
-            string csString = PacketHelper.UInt32FromStream(s).ToString();
-            that.state = (CursorState)System.Enum.Parse(typeof(CursorState), csString);
+            string stateText = PacketHelper.UInt32FromStream(s).ToString();
+            that.state = (CursorState)System.Enum.Parse(typeof(CursorState), stateText);
 
-            string ciString = PacketHelper.UInt32FromStream(s).ToString();
+            string imageKindText = PacketHelper.UInt32FromStream(s).ToString();
             // Mask width and height are read before the image kind is parsed only because they
             // come next on the wire; the parse itself does not depend on them.
-            uint cwWidth = PacketHelper.UInt32FromStream(s);
-            uint cwHeight = PacketHelper.UInt32FromStream(s);
+            uint maskWidth = PacketHelper.UInt32FromStream(s);
+            uint maskHeight = PacketHelper.UInt32FromStream(s);
 
-            that.imageKind = (CursorImageKind)System.Enum.Parse(typeof(CursorImageKind), ciString);
-            that.maskSize = new Size((int)cwWidth, (int)cwHeight);
+            that.imageKind = (CursorImageKind)System.Enum.Parse(typeof(CursorImageKind), imageKindText);
+            that.maskSize = new Size((int)maskWidth, (int)maskHeight);
 
             that.imageSize = PacketHelper.UInt32FromStream(s);
             that.maskImageSize = PacketHelper.UInt32FromStream(s);
