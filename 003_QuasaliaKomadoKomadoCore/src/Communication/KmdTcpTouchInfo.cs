@@ -57,7 +57,7 @@ namespace Quasalia.Komado.KomadoCore.Communication
 
         #endregion
 
-        #region IKmdMtouch メンバ
+        #region IKmdDataPacket メンバ
 
         /// <summary>
         /// 識別

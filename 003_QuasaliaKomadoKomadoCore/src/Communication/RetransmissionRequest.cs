@@ -10,7 +10,7 @@ namespace Quasalia.Komado.KomadoCore.Communication {
     public class RetransmissionRequest : IRetransmissionRequest {
         public const UInt32 PACKET_SIZE = 44;
 
-        // Commom
+        // Common
         private readonly KmdBase kmdBase;
 
         // Container Data
